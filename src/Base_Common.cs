@@ -305,6 +305,7 @@ namespace BaseCode
             myCommand = new OleDbDataAdapter(strCom, strConn);
             ds = new System.Data.DataSet();
             myCommand.Fill(ds, "table1");
+            myConn.Close();
 
             return ds;
         }
@@ -319,9 +320,10 @@ namespace BaseCode
             DataSet sd=new DataSet();
             DataTable returnTable = new DataTable();
 
+            OleDbConnection ExcelConn = null;
             try {
                 String connection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + pFilePath + @";Extended Properties=""Excel 8.0;""";
-                OleDbConnection ExcelConn = new OleDbConnection(connection);
+                ExcelConn = new OleDbConnection(connection);
                 ExcelConn.Open();
                 if (ExcelConn.State == ConnectionState.Open)
                 {
@@ -346,6 +348,8 @@ namespace BaseCode
                 ErrorMessage = err.Message;
                 // On failure the result is an empty table and the reason is in ErrorMessage.
                 return returnTable;
+            } finally {
+                if (ExcelConn != null) { ExcelConn.Close(); }
             }
         }
 
@@ -405,12 +409,12 @@ namespace BaseCode
         /// <param name="oldds">原数据集</param>
         public static void DSToExcel(string Path, DataSet oldds)
         {
+            //连接字符串
+            string ConnectionString = " Provider = Microsoft.Jet.OLEDB.4.0 ; Data Source =" + Path + ";Extended Properties=Excel 8.0";
+            //创建一个连接
+            OleDbConnection cn = new OleDbConnection(ConnectionString);
             try
             {
-                //连接字符串
-                string ConnectionString = " Provider = Microsoft.Jet.OLEDB.4.0 ; Data Source =" + Path + ";Extended Properties=Excel 8.0";
-                //创建一个连接
-                OleDbConnection cn = new OleDbConnection(ConnectionString);
                 string str = "select * from [Sheet1$]";
 
                 cn.Open();
@@ -441,6 +445,8 @@ namespace BaseCode
             }
             catch (Exception)
             {
+                cn.Close();
+                throw;
             }
         }
 
@@ -571,9 +577,9 @@ namespace BaseCode
 
         private static Assembly Get_Assembly()
         {
-            // GetEntryAssembly can return null, for example under ASP.NET, and the properties
-            // above then throw.
-            if (ThirdExE)//嵌套EXE使用.
+            // GetEntryAssembly can return null, for example under ASP.NET; this assembly is used
+            // then.
+            if (ThirdExE && Assembly.GetEntryAssembly() != null)//嵌套EXE使用.
             {
                 return Assembly.GetEntryAssembly();
             }

@@ -244,9 +244,10 @@ namespace BaseCode
 				{
 					strCpuID = mo.Properties["ProcessorId"].Value.ToString();
 					al.Add(strCpuID);
+					mo.Dispose();
 				}
-				moc=null;
-				mc=null;
+				moc.Dispose();
+				mc.Dispose();
 			}
 			catch
 			{
@@ -266,12 +267,17 @@ namespace BaseCode
 			ArrayList al = new ArrayList();
 			try
 			{
-				// Any exception during the scan is swallowed and the list is returned holding only
+				// A disk without a volume serial, such as an empty optical drive, is skipped. Any
+				// other exception during the scan is swallowed and the list is returned holding only
 				// the serials added before it, so callers may get fewer entries than disks.
 				ManagementClass mc = new ManagementClass("win32_logicaldisk");
 				ManagementObjectCollection moc = mc.GetInstances();
 				foreach(ManagementObject mo in moc)
 				{
+					if(mo["VolumeSerialNumber"]==null)
+					{
+						continue;
+					}
 					// An empty DiskNo keeps every logical disk; any other value keeps only disks
 					// whose DeviceID equals it exactly, so "C:" matches but "c:" or "C" does not.
 					if(DiskNo!=string.Empty)
@@ -287,9 +293,10 @@ namespace BaseCode
 						strHardDiskID = mo["VolumeSerialNumber"].ToString().Trim();
 						al.Add(strHardDiskID);
 					}
+					mo.Dispose();
 				}
-				moc=null;
-				mc=null;
+				moc.Dispose();
+				mc.Dispose();
 			}
 			catch
 			{
@@ -316,9 +323,10 @@ namespace BaseCode
 					// readers would throw and end the loop.
 					strHardDiskType = (string)mo.Properties["Model"].Value;
 					al.Add(strHardDiskType);
+					mo.Dispose();
 				}
-				moc=null;
-				mc=null;
+				moc.Dispose();
+				mc.Dispose();
 			}
 			catch
 			{
@@ -344,7 +352,10 @@ namespace BaseCode
 					// bound contribute a MAC address.
 					if (mo["IPEnabled"].ToString() == "True")
 						al.Add(mo["MacAddress"].ToString());
+					mo.Dispose();
 				}
+				queryCollection.Dispose();
+				query.Dispose();
 			}
 			catch
 			{
@@ -370,9 +381,10 @@ namespace BaseCode
 				{
 					strUserName = mo["UserName"].ToString();
 					al.Add(strUserName);
+					mo.Dispose();
 				}
-				moc=null;
-				mc=null;
+				moc.Dispose();
+				mc.Dispose();
 				// Returning inside the try means an error in the loop still yields the partly
 				// filled list.
 				return al ;
@@ -399,9 +411,10 @@ namespace BaseCode
 				{
 					strSystemType = mo["SystemType"].ToString();
 					al.Add(strSystemType);
+					mo.Dispose();
 				}
-				moc=null;
-				mc=null;
+				moc.Dispose();
+				mc.Dispose();
 				return al ;
 			}
 			catch
@@ -428,9 +441,10 @@ namespace BaseCode
 					// size.
 					strTotalPhysicalMemory = mo["TotalPhysicalMemory"].ToString();
 					al.Add(strTotalPhysicalMemory);
+					mo.Dispose();
 				}
-				moc=null;
-				mc=null;
+				moc.Dispose();
+				mc.Dispose();
 				return al ;
 			}
 			catch

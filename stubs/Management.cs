@@ -9,7 +9,7 @@ using System.IO;
 
 namespace System.Management
 {
-    internal class ManagementClass
+    internal class ManagementClass : IDisposable
     {
         private string path;
 
@@ -22,9 +22,16 @@ namespace System.Management
         {
             return ManagementObjectCollection.Read(path);
         }
+
+        /// <summary>
+        /// Holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    internal class ManagementObjectSearcher
+    internal class ManagementObjectSearcher : IDisposable
     {
         private string query;
 
@@ -41,9 +48,16 @@ namespace System.Management
             string[] words = query.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             return ManagementObjectCollection.Read(words[words.Length - 1]);
         }
+
+        /// <summary>
+        /// Holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    internal class ManagementObjectCollection : List<ManagementObject>
+    internal class ManagementObjectCollection : List<ManagementObject>, IDisposable
     {
         /// <summary>
         /// The instances of className in the WMI_INSTANCES file; class names match without regard to
@@ -78,15 +92,29 @@ namespace System.Management
             }
             return moc;
         }
+
+        /// <summary>
+        /// Holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    internal class ManagementObject
+    internal class ManagementObject : IDisposable
     {
         public PropertyDataCollection Properties = new PropertyDataCollection();
 
         public object this[string propertyName]
         {
             get { return Properties[propertyName].Value; }
+        }
+
+        /// <summary>
+        /// Holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

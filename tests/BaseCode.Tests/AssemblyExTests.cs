@@ -24,5 +24,11 @@ namespace BaseCode.Tests
                 AssemblyEx.ThirdExE = true;
             }
         }
+
+        [Fact]
+        public void AWebApplicationWithoutAnEntryAssemblyReadsTheLibrary()
+        {
+            Assert.Equal("BaseCode", ExcelExOutExcelTests.Host().AssemblyTitle());
+        }
     }
 }

@@ -24,6 +24,11 @@ namespace BaseCode.Tests
                 HttpRuntime.ProcessRequest(new RecordingRequest(page, query, body, headers));
                 return body.ToString();
             }
+
+            public string AssemblyTitle()
+            {
+                return AssemblyEx.AssemblyTitle;
+            }
         }
 
         private class RecordingRequest : SimpleWorkerRequest
@@ -49,7 +54,7 @@ namespace BaseCode.Tests
 
         private static PageHost host;
 
-        private static string Get(string query, out Dictionary<string, string> headers)
+        internal static PageHost Host()
         {
             if (host == null)
             {
@@ -62,7 +67,12 @@ namespace BaseCode.Tests
                 File.Copy(typeof(ExcelEx).Assembly.Location, Path.Combine(bin, "BaseCode.dll"));
                 host = (PageHost)ApplicationHost.CreateApplicationHost(typeof(PageHost), "/", site);
             }
-            return host.Get("Export.aspx", query, out headers);
+            return host;
+        }
+
+        private static string Get(string query, out Dictionary<string, string> headers)
+        {
+            return Host().Get("Export.aspx", query, out headers);
         }
 
         [Fact]

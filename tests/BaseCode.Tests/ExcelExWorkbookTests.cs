@@ -112,6 +112,16 @@ namespace BaseCode.Tests
         }
 
         [Fact]
+        public void DSToExcelReportsAMissingWorkbook()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+            DataSet rows = new DataSet();
+            rows.Tables.Add().Columns.Add("Fruit");
+
+            Assert.ThrowsAny<Exception>(() => ExcelEx.DSToExcel(path, rows));
+        }
+
+        [Fact]
         public void AMissingWorkbookIsReported()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
