@@ -112,16 +112,6 @@ namespace BaseCode.Tests
         }
 
         [Fact]
-        public void DSToExcelReportsAMissingWorkbook()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
-            DataSet rows = new DataSet();
-            rows.Tables.Add().Columns.Add("Fruit");
-
-            Assert.ThrowsAny<Exception>(() => ExcelEx.DSToExcel(path, rows));
-        }
-
-        [Fact]
         public void AMissingWorkbookIsReported()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
@@ -134,6 +124,10 @@ namespace BaseCode.Tests
             ExcelEx.ErrorMessage = "";
             Assert.Equal(-100, ExcelEx.UpdateExcelCell(path, "SET [Score]=1"));
             Assert.NotEqual("", ExcelEx.ErrorMessage);
+
+            DataSet rows = new DataSet();
+            rows.Tables.Add().Columns.Add("Fruit");
+            Assert.ThrowsAny<Exception>(() => ExcelEx.DSToExcel(path, rows));
         }
     }
 }
