@@ -80,7 +80,7 @@ namespace BaseCode
             {
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 // ASCIIEncoding replaces characters above 127 with '?', so they return 63.
-                int intAsciiCode = (int)asciiEncoding.GetBytes(character)[0];
+                int intAsciiCode = asciiEncoding.GetBytes(character)[0];
                 return intAsciiCode;
             }
             else
@@ -340,7 +340,7 @@ namespace BaseCode
                         StudentsAdapter.Fill(sd,"XLSData");
                         ExcelConn.Close();
 
-                        if (sd.Tables.Count > 0) { returnTable = ((DataSet)sd).Tables[0]; }
+                        if (sd.Tables.Count > 0) { returnTable = sd.Tables[0]; }
                     }
                 }
                 return returnTable;
