@@ -299,12 +299,12 @@ namespace BaseCode
             OleDbConnection myConn = new OleDbConnection(strConn);
             myConn.Open();
             string strCom = "";
-            OleDbDataAdapter myCommand = null;
+            OleDbDataAdapter myAdapter = null;
             DataSet ds = null;
             strCom = "select * from [sheet1$]";
-            myCommand = new OleDbDataAdapter(strCom, strConn);
+            myAdapter = new OleDbDataAdapter(strCom, strConn);
             ds = new System.Data.DataSet();
-            myCommand.Fill(ds, "table1");
+            myAdapter.Fill(ds, "table1");
             myConn.Close();
 
             return ds;
@@ -334,10 +334,10 @@ namespace BaseCode
                     {
                         // Uses whichever table the provider lists first; other sheets are ignored.
                         string strTableName=dtSheetName.Rows[0]["TABLE_NAME"].ToString();
-                        OleDbCommand StudentsCommand = new OleDbCommand("SELECT * FROM [" + strTableName + "]", ExcelConn);
-                        OleDbDataAdapter StudentsAdapter = new OleDbDataAdapter();
-                        StudentsAdapter.SelectCommand = StudentsCommand;
-                        StudentsAdapter.Fill(sd,"XLSData");
+                        OleDbCommand SheetCommand = new OleDbCommand("SELECT * FROM [" + strTableName + "]", ExcelConn);
+                        OleDbDataAdapter SheetAdapter = new OleDbDataAdapter();
+                        SheetAdapter.SelectCommand = SheetCommand;
+                        SheetAdapter.Fill(sd,"XLSData");
                         ExcelConn.Close();
 
                         if (sd.Tables.Count > 0) { returnTable = sd.Tables[0]; }
@@ -379,8 +379,8 @@ namespace BaseCode
                         // The caller's text is appended verbatim, so it must begin with SET, e.g.
                         // "SET [F1]=1 WHERE [F2]='x'".
                         strComm = "UPDATE [" + strTableName + "] " + s_SQL_SetAndWhere;
-                        OleDbCommand StudentsCommand = new OleDbCommand(strComm, connection);
-                        int result = StudentsCommand.ExecuteNonQuery();
+                        OleDbCommand SheetCommand = new OleDbCommand(strComm, connection);
+                        int result = SheetCommand.ExecuteNonQuery();
                         connection.Close();
                         return result;
                     }
